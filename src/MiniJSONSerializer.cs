@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Collections.Generic;
 using System.Linq;
-using MiniJSONfix;
+using MiniJSON;
 
 /// <summary>
 /// Second minijson serializer for objects.

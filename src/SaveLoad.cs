@@ -95,6 +95,7 @@ public class SaveLoad : MonoBehaviour {
 		// flagged.
 		PlayerPrefs.SetString ("continue_game", "false");		
 		PlayerPrefs.SetInt ("current_score", VariableManager.currentScore);
+		VariableManager.continueGame = false;
 	}
 
 	public void UpdateScoreBeforeSave()
