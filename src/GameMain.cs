@@ -395,6 +395,13 @@ public class GameMain : MonoBehaviour
 				}
 			}
 		}
+		
+		// One SoundOnDelete for every group removed in this pass. It reads calculateBlockInOneMove
+		// itself. DeleteBlockOnEdge has already counted every removed block before its first yield.
+		if (calculateBlockInOneMove > 0)
+		{
+			StartCoroutine(SoundOnDelete(calculateBlockInOneMove));
+		}
 	}
 	
 	/// <summary>
@@ -522,10 +529,6 @@ public class GameMain : MonoBehaviour
 				}
 			}
 		}
-		
-		// SoundOnDelete reads calculateBlockInOneMove itself. DeleteBlockOnEdge has already
-		// counted every removed block before its first yield.
-		StartCoroutine(SoundOnDelete(calculateBlockInOneMove));
 	}
 	
 	

@@ -178,6 +178,9 @@ public class GameTests
 
 		Assert.Equal(Player.Rows("......", "......", "......", "333...", "......", "......"), Player.Board(screen));
 		Assert.Equal("8", Player.Value(screen, "score"));
+		Engine.Run(0.8f);
+		string sounds = Player.Value(screen, "sounds") + " " + Player.Value(Program.Screen(), "sounds");
+		Assert.Equal("swipe chime1 chime2 chime3 chime4 chime5 chime6", sounds.Trim());
 	}
 
 	[Theory]
