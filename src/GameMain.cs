@@ -396,8 +396,9 @@ public class GameMain : MonoBehaviour
 			}
 		}
 		
-		// One SoundOnDelete for every group removed in this pass. It reads calculateBlockInOneMove
-		// itself. DeleteBlockOnEdge has already counted every removed block before its first yield.
+		// A single SoundOnDelete covers all the groups removed in this pass. It reads
+		// calculateBlockInOneMove itself. DeleteBlockOnEdge has already counted every removed block
+		// before its first yield.
 		if (calculateBlockInOneMove > 0)
 		{
 			StartCoroutine(SoundOnDelete(calculateBlockInOneMove));
