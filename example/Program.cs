@@ -3,6 +3,7 @@
 // game time pass and prints the screen as text. The assets are placeholders: clips are a name and a
 // length, sprites a name.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -122,13 +123,14 @@ public static class Program
 			screen.Append("sounds: " + string.Join(" ", game._audioSource.played.Select(c => c.name)) + "\n");
 			game._audioSource.played.Clear();
 		}
-		screen.Append("in view: " + string.Join(", ", panels.Where(p => GameObject.Find(p) != null && InView(GameObject.Find(p).transform))) + "\n");
+		screen.Append("in view: " + string.Join(", ", panels.Select(GameObject.Find).Where(p => p != null && InView(p.transform)).Select(p => p.name)) + "\n");
 		TweenAlpha foreground = GameObject.Find("foreground").GetComponent<TweenAlpha>();
 		screen.Append("foreground: " + (InView(foreground.transform) ? "in view, alpha " + foreground.value.ToString("0.00", CultureInfo.InvariantCulture) : "away") + "\n");
 		screen.Append("toggles: " + string.Join(", ", Engine.Live<tk2dUIToggleButton>().Select(t => t.name + (t.IsOn ? " on" : " off"))) + "\n");
 		screen.Append("language: " + Localization.instance.currentLanguage + "\n");
-		AudioSource music = Engine.Live<SoundManager>()[0].mainAudioSource;
-		screen.Append("music: " + (music.clip == null ? "none" : music.clip.name) + ", volume " + music.volume + " (SoundManagers: " + Engine.Live<SoundManager>().Count + ")\n");
+		List<SoundManager> soundManagers = Engine.Live<SoundManager>();
+		AudioSource music = soundManagers[0].mainAudioSource;
+		screen.Append("music: " + (music.clip == null ? "none" : music.clip.name) + ", volume " + music.volume + " (SoundManagers: " + soundManagers.Count + ")\n");
 		if (Engine.quit) screen.Append("the program has quit\n");
 		return screen.ToString();
 	}
