@@ -488,7 +488,7 @@ public class GameMain : MonoBehaviour
 	
 	int detectDown(int number)
 	{
-		if (number + 1 >= height)
+		if (number + 1 >= width)
 		{
 			return -1;
 		}
@@ -506,7 +506,7 @@ public class GameMain : MonoBehaviour
 	
 	int detectRight(int number)
 	{
-		if (number + 1 == width)
+		if (number + 1 == height)
 		{
 			return -1;
 		}

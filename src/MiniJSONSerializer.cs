@@ -24,17 +24,18 @@ public static class MiniJSONSerializer
 
 		// Only public instance fields are written; properties and private fields are left out of
 		// the output.
-		foreach (var f in t.GetFields().Where(f => f.IsPublic))
+		foreach (var f in t.GetFields().Where(f => !f.IsStatic))
 		{
-			// Any field type other than string, float or int is serialized recursively and stored
-			// as an already-encoded JSON string, not a nested object.
+			// Any field type other than string, float, int, double, long or bool is serialized
+			// recursively and stored as an already-encoded JSON string, not a nested object; null
+			// stays null.
 			Type ft = f.FieldType;
 			
 			// encode values
-			if(ft == typeof(string) || ft == typeof(float) || ft == typeof(int))
+			if(ft == typeof(string) || ft == typeof(float) || ft == typeof(int) || ft == typeof(double) || ft == typeof(long) || ft == typeof(bool))
 				data.Add(ProcessFieldName(f.Name), f.GetValue(obj));
 			else
-				data.Add(ProcessFieldName(f.Name), SerializeObject(f.GetValue(obj)));
+				data.Add(ProcessFieldName(f.Name), f.GetValue(obj) == null ? null : SerializeObject(f.GetValue(obj)));
 		}
 		
 		// return serialized

@@ -14,7 +14,7 @@ public static class MD5Wrapper
 		byte[] bytes = ue.GetBytes(strToEncrypt);
 		
 		// hash bytes
-		MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+		using MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 		byte[] hashBytes = md5.ComputeHash(bytes);
 		
 		// Convert the hash bytes to a string (base 16)

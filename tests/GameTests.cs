@@ -183,6 +183,29 @@ public class GameTests
 		Assert.Equal("swipe chime1 chime2 chime3 chime4 chime5 chime6", sounds.Trim());
 	}
 
+	[Fact]
+	public void AGroupOnTheFarEdgesOfABoardWiderThanItIsHighGoes()
+	{
+		NewGame();
+		GameMain game = Player.SetBoard("......", "......", "......", "......", "......", "......");
+		game.width = 7;
+		game.height = 5;
+		game.blocks = new Block[7, 5];
+		for (int x = 0; x < 7; x++)
+		{
+			for (int y = 0; y < 5; y++) game.blocks[x, y] = ScriptableObject.CreateInstance<Block>();
+		}
+		game.AddBlockOnField(6, 4, 1);
+		game.AddBlockOnField(6, 3, 1);
+		game.AddBlockOnField(6, 2, 1);
+		game.AddBlockOnField(5, 0, 1);
+
+		string screen = Press(KeyCode.UpArrow, 2.5f);
+
+		Assert.Equal("4", Player.Value(screen, "score"));
+		Assert.Equal(2, game.counterAllBlocks);
+	}
+
 	[Theory]
 	[InlineData(KeyCode.LeftArrow, "3.....", "......", "4.....", "......", "......", "123...")]
 	[InlineData(KeyCode.RightArrow, ".....3", "......", ".....4", "......", "......", "...123")]

@@ -22,6 +22,13 @@ public class HelperTests
 		string Hidden = "no";
 	}
 
+	class Values
+	{
+		public double Ratio = 0.5;
+		public bool Flag = true;
+		public Inner Missing;
+	}
+
 	[Fact]
 	public void Md5SumGivesTheLowercaseHexDigestOfTheUtf8Bytes()
 	{
@@ -39,6 +46,11 @@ public class HelperTests
 		Assert.Equal(3L, data["_count"]);
 		var child = (Dictionary<string, object>)Json.Deserialize((string)data["_child"]);
 		Assert.Equal(1.5, child["_value"]);
+
+		var values = (Dictionary<string, object>)Json.Deserialize(MiniJSONSerializer.SerializeObject(new Values()));
+		Assert.Equal(0.5, values["_ratio"]);
+		Assert.Equal(true, values["_flag"]);
+		Assert.Null(values["_missing"]);
 	}
 
 	[Fact]
