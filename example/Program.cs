@@ -235,7 +235,7 @@ public static class Program
 	static Transform UIRoot()
 	{
 		GameObject root = new GameObject("UI");
-		root.AddComponent<LocaLizationRoot>();
+		root.AddComponent<LocalizationRoot>();
 		root.AddComponent<Localization>();
 		return root.transform;
 	}

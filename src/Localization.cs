@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Holds the texts of the current language, read from its key=value file in Resources, and tells
-/// every UILocalize under the LocaLizationRoot when the language changes.
+/// every UILocalize under the LocalizationRoot when the language changes.
 /// </summary>
 public class Localization : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public class Localization : MonoBehaviour
 			TextAsset asset = Resources.Load(value) as TextAsset;
 			mDictionary = new ByteReader(asset).ReadDictionary();
 			mLanguage = value;
-			LocaLizationRoot.Broadcast("OnLocalize", this);
+			LocalizationRoot.Broadcast("OnLocalize", this);
 		}
 	}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LocaLizationRoot : MonoBehaviour
+public class LocalizationRoot : MonoBehaviour
 {
 	/// <summary>
 	/// Set in Awake. Broadcast(string) needs this set first, or it calls a method on null.
