@@ -124,7 +124,7 @@ public class GameButtonListener : MonoBehaviour
 	{
 		// Leaving mid-game saves the field so it can be resumed; end-game exit and restart save a
 		// new game instead.
-		saveLoad.SaveAllFielddData();
+		saveLoad.SaveAllFieldData();
 		StartCoroutine( LoadLevel("Menu") );
 	}
 	

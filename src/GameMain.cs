@@ -671,7 +671,7 @@ public class GameMain : MonoBehaviour
 	
 	void OnApplicationQuit()
 	{
-		saveLoad.SaveAllFielddData();
+		saveLoad.SaveAllFieldData();
 	}
 
 	public delegate bool Callback();

@@ -43,7 +43,7 @@ public class SaveLoad : MonoBehaviour {
 		PlayerPrefs.SetString ("field_data", Json.Serialize (data));
 	}
 
-	public void SaveAllFielddData(){
+	public void SaveAllFieldData(){
 		UpdateScoreBeforeSave ();
 		PlayerPrefs.SetString ("continue_game", "true");
 		PlayerPrefs.SetInt ("current_score", VariableManager.currentScore);
