@@ -156,7 +156,7 @@ public class GameMain : MonoBehaviour
 			return;
 		}
 		
-		bool setСell = false;
+		bool setCell = false;
 		
 		// Keeps picking cells until it finds an empty one, so callers must ensure a free cell
 		// exists. AddNextBlocksOnField checks counterAllBlocks first.
@@ -189,7 +189,7 @@ public class GameMain : MonoBehaviour
 					CheckForEndGame();
 				}
 
-				setСell = true;
+				setCell = true;
 				
 				if (setColor == -1)
 				{
@@ -214,7 +214,7 @@ public class GameMain : MonoBehaviour
 				_transform.GetComponent<TweenScale2dtk>().PlayForward();
 			}
 		}
-		while (!setСell);
+		while (!setCell);
 	}
 	
 	/// <summary>
