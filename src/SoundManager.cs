@@ -39,7 +39,7 @@ public class SoundManager : MonoBehaviour {
 
 	public IEnumerator PlayRandomMusic() {
 		int currentTrack = Random.Range (0, musicSound.Length);
-		int oldTreck = currentTrack;
+		int oldTrack = currentTrack;
 		mainAudioSource.audio.clip = musicSound [currentTrack];
 		mainAudioSource.audio.Play ();
 		
@@ -47,10 +47,10 @@ public class SoundManager : MonoBehaviour {
 			yield return new WaitForSeconds (mainAudioSource.audio.clip.length);
 			// With one track the loop is skipped and it repeats; with several, the same track
 			// never plays twice in a row.
-			while (currentTrack == oldTreck && musicSound.Length > 1) {
+			while (currentTrack == oldTrack && musicSound.Length > 1) {
 				currentTrack = Random.Range (0, musicSound.Length);
 			}
-			oldTreck = currentTrack;
+			oldTrack = currentTrack;
 			mainAudioSource.audio.clip = musicSound [currentTrack];
 			mainAudioSource.audio.Play ();
 		}
