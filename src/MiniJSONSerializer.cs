@@ -13,7 +13,7 @@ public static class MiniJSONSerializer
 	/// Serializes the object.
 	/// </summary>
 	/// <returns>The object serialized</returns>
-	/// Input object
+	/// <param name="obj">Input object</param>
 	public static string SerializeObject(object obj)
 	{
 		// make dictionary
@@ -43,9 +43,9 @@ public static class MiniJSONSerializer
 	}
 
 	/// <summary>
-	/// Reformat field name. ("MyField" -> "my_field")
+	/// Reformat field name. ("MyField" -> "_my_field")
 	/// </summary>
-	/// <returns>The chamged field name</returns>
+	/// <returns>The changed field name</returns>
 	/// <param name="name">Original field name</param>
 	static string ProcessFieldName(string name)
 	{
